@@ -179,6 +179,11 @@ namespace UnityEngine
         internal bool inScene { get { return !destroyed && !transform.root.gameObject.isPrefab; } }
 
         public void SetActive(bool value) { activeField = value; }
+
+        public static GameObject Find(string name)
+        {
+            return Host.objects.Find(go => go.name == name && go.inScene && go.activeInHierarchy);
+        }
         public bool CompareTag(string tag) { return this.tag == tag; }
 
         internal void Attach(Component c)
