@@ -62,7 +62,7 @@ public class CameraController : MonoBehaviour {
     Vector3 pos = cam.transform.localPosition;
     // Distance follows the zoom fraction. For example, minDist -10, maxDist -40 and 0.5 give z =
     // -25.
-    pos.z = Mathf.Clamp(Mathf.Lerp(minDist, maxDist, zoomPercent), minDist, maxDist);
+    pos.z = Mathf.Lerp(minDist, maxDist, zoomPercent);
     cam.transform.localPosition = pos;
 
     // Calculate Move
