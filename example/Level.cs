@@ -22,14 +22,6 @@ public class Level
     public GameObject kidPrefab;
     public CameraController rig;
 
-    // The project's layers.
-    public static void Settings()
-    {
-        Host.layers[8] = "World";
-        Host.layers[9] = "Hover";
-        Host.layers[10] = "Kid";
-    }
-
     public static GameObject Make(string name, Vector3 position, Transform parent = null)
     {
         GameObject go = new GameObject(name);
@@ -144,11 +136,10 @@ public class Level
         janitor.LaundryRoom = laundry;
         janitor.trashLegs = Make("TrashLegs", Vector3.zero, janitorObject.transform).AddComponent<MeshRenderer>();
         janitor.kidDecal = Host.Prefab("KidDecal");
-        janitor.kidMask = LayerMask.GetMask("Kid");
+        janitor.kidMask = LayerMask.GetMask("Default");
 
         kidPrefab = Host.Prefab("Kid");
         kidPrefab.tag = "kid";
-        kidPrefab.layer = LayerMask.NameToLayer("Kid");
         Box(kidPrefab, new Vector3(1f, 2f, 1f));
         kidPrefab.AddComponent<KidController>();
 

@@ -9,7 +9,6 @@ public static class Program
     public static int Main()
     {
         Host.Reset();
-        Level.Settings();
         Host.AddScene(Level.Path, () => Level.current = new Level());
         SceneManager.LoadScene("Level1");
         Host.Frame();

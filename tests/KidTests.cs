@@ -155,7 +155,6 @@ public class KidTests : Play
         Assert.Equal(0f, Time.timeScale);
 
         Host.Reset();
-        Level.Settings();
         level = StartLevel();
         lose = level.menu.transform.GetChild(4).GetComponent<Canvas>();
         level.Kid(level.tidePods.position + new Vector3(5f, 0f, 0f));

@@ -10,7 +10,6 @@ public abstract class Play
     protected Play()
     {
         Host.Reset();
-        Level.Settings();
     }
 
     protected static Level StartLevel()
