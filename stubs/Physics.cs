@@ -38,11 +38,11 @@ namespace UnityEngine
         public Transform transform { get { return collider.transform; } }
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public abstract Bounds bounds { get; }
     }
 
     // Axis-aligned: the box follows position and scale, not rotation.
