@@ -131,9 +131,9 @@ public class Janitor : MonoBehaviour {
 						// current one.
 						if (state == JanitorState.Available) {
 							agent.destination = k.transform.position;
+							agent.isStopped = false;
+							state = JanitorState.InPursuit;
 						}
-						agent.isStopped = false;
-						state = JanitorState.InPursuit;
 					}
 				}
 			}

@@ -13,7 +13,10 @@ public class MusicController : MonoBehaviour
         if (instance == null)
             instance = this;
         else if(instance != this)
+        {
             Destroy(gameObject);
+            return;
+        }
         DontDestroyOnLoad(gameObject);
 
         aSource = GetComponent<AudioSource>();

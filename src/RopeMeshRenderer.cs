@@ -18,12 +18,12 @@ public class RopeMeshRenderer : MonoBehaviour
         ropesim = GetComponent<RopeSim>();
 
         SkinnedMeshRenderer smr = GetComponent<SkinnedMeshRenderer>();
-        // An unusable rope clears the old mesh so nothing stale is drawn.
+        // An unusable rope destroys the old mesh so nothing stale is drawn.
         if (!ropesim.sane)
         {
             if (smr.sharedMesh != null)
             {
-                smr.sharedMesh.Clear();
+                DestroyImmediate(smr.sharedMesh);
                 smr.sharedMesh = null;
             }
             return;
@@ -31,16 +31,15 @@ public class RopeMeshRenderer : MonoBehaviour
 
         Mesh mesh = new Mesh();
 
-        // Bone count is length times density truncated, e.g. 2.7 units at density 3 gives 8.
-        int numBones = (int)(Vector3.Distance(ropesim.start.position, ropesim.end.position) * ropesim.boneDensity);
+        // One segment between each two bones of the chain, e.g. 9 bones give 8.
+        int numBones = ropesim.bones.Count - 1;
 
         List<Vector3> verts = new List<Vector3>();
         List<Vector2> uv = new List<Vector2>();
         List<int> quads = new List<int>();
         List<BoneWeight> boneWeights = new List<BoneWeight>();
 
-        // Length per segment; numBones of zero divides to infinity, so a very short rope gives no
-        // usable segments.
+        // Length per segment.
         float lenPerBone = Vector3.Distance(ropesim.start.position, ropesim.end.position)/numBones;
 
         // First cap
@@ -254,9 +253,9 @@ public class RopeMeshRenderer : MonoBehaviour
         mesh.bindposes = bindPoses.ToArray();
         smr.bones = ropesim.bones.ToArray();
 
-        // Clearing the old shared mesh releases its data before the new one replaces it.
+        // The old shared mesh is destroyed before the new one replaces it.
         if (smr.sharedMesh != null)
-            smr.sharedMesh.Clear();
+            DestroyImmediate(smr.sharedMesh);
 
         smr.sharedMesh = mesh;
     }

@@ -122,6 +122,7 @@ public class SpawnRopeOnClick : MonoBehaviour
                 Destroy(currentRope);
                 placing = false;
                 fullRope.Clear();
+                GameManager.instance.HarvestedKidsOverride = null;
                 start = null;
             }
             else

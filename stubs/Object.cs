@@ -45,6 +45,12 @@ namespace UnityEngine
                 Host.pendingDestroy.Add(obj);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj != null)
+                Host.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component ? ((Component)target).gameObject : (GameObject)target;

@@ -59,15 +59,6 @@ namespace UnityEngine
         public Matrix4x4[] bindposes = new Matrix4x4[0];
 
         public void RecalculateNormals() { }
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-            uv = new Vector2[0];
-            triangles = new int[0];
-            boneWeights = new BoneWeight[0];
-            bindposes = new Matrix4x4[0];
-        }
     }
 
     public sealed class Shader : Object

@@ -53,8 +53,12 @@ public class CableTests : Play
     {
         Level level = StartLevel();
         level.Click(level.generator.transform.position);
+        level.Point(new Vector3(10f, 0f, 0f));
+        Host.Frame();
         level.Click(new Vector3(10f, 0f, 0f), 1);
+        Host.Frame();
         Assert.True(Port(level.generator).next[0] == null);
+        Assert.Equal("30 Kids", level.manager.kidsText.text);
         Assert.Equal(new[] { level.generator.gameObject }, Port(level.generator).GetConnections());
 
         Vector3 corner = new Vector3(10f, 0f, 0f);
