@@ -36,15 +36,15 @@ public class RopeCreditsRenderer : MonoBehaviour
         go.transform.up = ropesim.bones[0].up;
 
         SkinnedMeshRenderer smr = go.GetComponentInChildren<SkinnedMeshRenderer>();
-        var lol = new List<Transform>();
-        lol.Add(ropesim.bones[0]);
-        lol.Add(ropesim.bones[1]);
-        lol.Add(ropesim.bones[2]);
-        lol.Add(ropesim.bones[3]);
-        lol.Add(ropesim.bones[4]);
-        lol.Add(ropesim.bones[5]);
-        lol.Add(ropesim.bones[6]);
-        smr.bones = lol.ToArray();
+        var bones = new List<Transform>();
+        bones.Add(ropesim.bones[0]);
+        bones.Add(ropesim.bones[1]);
+        bones.Add(ropesim.bones[2]);
+        bones.Add(ropesim.bones[3]);
+        bones.Add(ropesim.bones[4]);
+        bones.Add(ropesim.bones[5]);
+        bones.Add(ropesim.bones[6]);
+        smr.bones = bones.ToArray();
         // Large fixed bounds stop the skinned model from being culled as the bones move.
         smr.localBounds = new Bounds(Vector3.zero, new Vector3(100, 100, 100));
 

@@ -42,11 +42,11 @@ public class RopeKidRenderer : MonoBehaviour
             
             kids.Add(go);
             SkinnedMeshRenderer smr = go.GetComponentInChildren<SkinnedMeshRenderer>(go);
-            var lol = new List<Transform>();
-            lol.Add(ropesim.bones[i-1]);
-            lol.Add(ropesim.bones[i]);
-            lol.Add(ropesim.bones[i+1]);
-            smr.bones = lol.ToArray();
+            var bones = new List<Transform>();
+            bones.Add(ropesim.bones[i-1]);
+            bones.Add(ropesim.bones[i]);
+            bones.Add(ropesim.bones[i+1]);
+            smr.bones = bones.ToArray();
             smr.localBounds = new Bounds(Vector3.zero, new Vector3(5, 5, 5));
         }
     }
@@ -62,17 +62,17 @@ public class RopeKidRenderer : MonoBehaviour
             return;
         }
 
-        bool go = false;
+        bool connected = false;
         foreach (var item in ropesim.end.GetComponent<RopeAttachPoint>().GetConnections())
         {
             if(item.GetComponent<Generator>() != null)
             {
-                go = true;
+                connected = true;
                 break;
             }
         }
 
-        if (go)
+        if (connected)
         {
             for (int i = 0; i < kids.Count; i++)
             {

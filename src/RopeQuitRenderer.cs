@@ -34,12 +34,12 @@ public class RopeQuitRenderer : MonoBehaviour
         go.transform.up = ropesim.bones[0].up;
         
         SkinnedMeshRenderer smr = go.GetComponentInChildren<SkinnedMeshRenderer>();
-        var lol = new List<Transform>();
-        lol.Add(ropesim.bones[0]);
-        lol.Add(ropesim.bones[1]);
-        lol.Add(ropesim.bones[2]);
-        lol.Add(ropesim.bones[3]);
-        smr.bones = lol.ToArray();
+        var bones = new List<Transform>();
+        bones.Add(ropesim.bones[0]);
+        bones.Add(ropesim.bones[1]);
+        bones.Add(ropesim.bones[2]);
+        bones.Add(ropesim.bones[3]);
+        smr.bones = bones.ToArray();
         // Large fixed bounds stop the model from being culled as its bones move.
         smr.localBounds = new Bounds(Vector3.zero, new Vector3(100, 100, 100));
 
