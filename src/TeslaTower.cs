@@ -108,8 +108,7 @@ public class TeslaTower : MonoBehaviour
     public void Attack()
     {
         GameObject entry = kidQueue.First.Value;
-        GameObject inst;
-        LineRenderer line = (inst = Instantiate(linePrefab)).GetComponent<LineRenderer>();
+        LineRenderer line = Instantiate(linePrefab).GetComponent<LineRenderer>();
         // Endpoints go into the new line's local space before SetPosition.
         Vector3 start = line.transform.InverseTransformPoint(firePoint.position);
         Vector3 end = line.transform.InverseTransformPoint(entry.transform.position);
