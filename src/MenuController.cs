@@ -20,9 +20,9 @@ public class MenuController : MonoBehaviour
 
     void Start()
     {
-        Canvas[] tmp = this.GetComponentsInChildren<Canvas>();
+        Canvas[] childCanvases = this.GetComponentsInChildren<Canvas>();
         Dictionary<string, Canvas> canvases = new Dictionary<string, Canvas>();
-        foreach (var item in tmp)
+        foreach (var item in childCanvases)
         {
             // Two child canvases with the same name make Add throw, stopping Start before any
             // lookup.
